@@ -1,0 +1,98 @@
+using System.Collections;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.UI;
+using DG.Tweening;
+/// <summary>
+/// Second phase of the road level: each road piece painted advances the bar, and at 80% on level 9
+/// the level completes.
+/// </summary>
+public class RoadPainter : MonoBehaviour
+{
+    public GameObject progressBar;
+    public Text progressCount;
+    public Image fillImage;
+    int count;
+    int totalObjects;
+    float percentage;
+    int currCount;
+    // Use this for initialization
+    void Start()
+    {
+        if (Preferences.Instance.Level == 9)
+        {
+            progressBar.SetActive(true);
+            // totalObjects is still 0 here, so the bar opens at 0%; with no PickAble objects the
+            // division throws.
+            currCount = totalObjects;
+            totalObjects = GameObject.FindGameObjectsWithTag("PickAble").Length;
+            percentage = currCount / totalObjects;
+            progressCount.text = (percentage.ToString() + "%").ToString();
+            fillImage.fillAmount = percentage / 100;
+        }
+
+    }
+
+    void FixedUpdate()
+    {
+        if (gameObject.transform.position.y <= -114.59f)
+        {
+            FindObjectOfType<GameManager>().GameOver();
+        }
+
+    }
+
+    public void ProgressBar()
+    {
+
+        bool switched = false;
+        currCount++;
+
+        percentage = ((float)currCount / (float)totalObjects) * 100f;
+        progressCount.text = percentage.ToString();
+        fillImage.DOFillAmount(percentage / 100, 2).OnUpdate(() =>
+        {
+            progressCount.text = ((int)(fillImage.fillAmount * 100)).ToString() + "%";
+            // Every fill tween that runs past 80% may call LevelComplete again, since switched
+            // resets on each call.
+            if (percentage >= 80 && switched == false)
+            {
+                if (Preferences.Instance.Level == 9)
+                {
+                    FindObjectOfType<GameManager>().LevelComplete();
+
+                }
+                switched = true;
+            }
+
+        }).WaitForCompletion();
+
+    }
+
+    IEnumerator WaitToComplet()
+    {
+        yield return new WaitForSeconds(40f);
+        FindObjectOfType<GameManager>().LevelComplete();
+
+    }
+
+
+    void OnTriggerEnter(Collider othe)
+    {
+
+        if (othe.gameObject.name == "Road" && Preferences.Instance.Level == 9)
+        {
+            // The piece fades over 0.2 seconds and is only counted once it is destroyed, so a fast
+            // pass counts it later.
+            othe.gameObject.GetComponent<MeshRenderer>().material.DOFade(0, 0.2f).OnComplete(() =>
+             {
+                 Destroy(othe.gameObject);
+                 ProgressBar();
+             });
+        }
+    }
+
+
+
+
+}
