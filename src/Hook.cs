@@ -143,10 +143,8 @@ public class Hook : MonoBehaviour
             if (Preferences.Instance.Level == 4 && isPick)
             {
                 placingObject.transform.parent = parentLoader.transform;
-                // rotation.x and rotation.z are quaternion components, not Euler angles, so the
-                // target is built from values between -1 and 1.
-                placingObject.transform.DORotate(new Vector3(level4Positions[count].transform.rotation.x, 0,
-                    level4Positions[count].transform.rotation.z), 2f);
+                placingObject.transform.DORotate(new Vector3(level4Positions[count].transform.eulerAngles.x, 0,
+                    level4Positions[count].transform.eulerAngles.z), 2f);
                 placingObject.gameObject.GetComponent<BoxCollider>().enabled = false;
                 placingObject.transform.DOMove(level4Positions[count].transform.position, 2f)
                     .OnComplete(() =>
@@ -160,8 +158,8 @@ public class Hook : MonoBehaviour
             else if (Preferences.Instance.Level == 2)
             {
                 placingObject.transform.parent = parentLoader.transform;
-                placingObject.transform.DORotate(new Vector3(level2Positions[count].transform.rotation.x,
-                    level2Positions[count].transform.rotation.y, level2Positions[count].transform.rotation.z), 2f);
+                placingObject.transform.DORotate(new Vector3(level2Positions[count].transform.eulerAngles.x,
+                    level2Positions[count].transform.eulerAngles.y, level2Positions[count].transform.eulerAngles.z), 2f);
                 placingObject.gameObject.GetComponent<BoxCollider>().enabled = false;
                 placingObject.transform.DOMove(level2Positions[count].transform.position, 1f)
                     .OnComplete(() =>
@@ -179,8 +177,8 @@ public class Hook : MonoBehaviour
             else if (Preferences.Instance.Level == 6)
             {
                 placingObject.transform.parent = null;
-                placingObject.transform.DORotate(new Vector3(other.transform.rotation.x,
-                    other.transform.rotation.y, other.transform.rotation.z), 2f);
+                placingObject.transform.DORotate(new Vector3(other.transform.eulerAngles.x,
+                    other.transform.eulerAngles.y, other.transform.eulerAngles.z), 2f);
 
                 placingObject.gameObject.GetComponent<BoxCollider>().enabled = false;
                 placingObject.transform.DOMove(other.transform.position, 1f)

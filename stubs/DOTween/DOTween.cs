@@ -1,0 +1,191 @@
+// Stand-in for DOTween (DG.Tweening): linear tweens that Engine.Step advances.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+using Object = UnityEngine.Object;
+
+namespace DG.Tweening
+{
+    public class Tweener
+    {
+        private readonly Object target;
+        private readonly float duration;
+        private readonly Func<Action<float>> begin;
+        private Action<float> apply;
+        private Action onComplete;
+        private Action onUpdate;
+        private bool independentUpdate;
+        private float elapsed;
+
+        internal Tweener(Object target, float duration, Func<Action<float>> begin)
+        {
+            this.target = target;
+            this.duration = duration;
+            this.begin = begin;
+            Engine.tweens.Add(this);
+        }
+
+        public Tweener OnComplete(Action action)
+        {
+            onComplete = action;
+            return this;
+        }
+
+        public Tweener OnUpdate(Action action)
+        {
+            onUpdate = action;
+            return this;
+        }
+
+        public Tweener SetUpdate(bool isIndependentUpdate)
+        {
+            independentUpdate = isIndependentUpdate;
+            return this;
+        }
+
+        public YieldInstruction WaitForCompletion()
+        {
+            return new Completion { tween = this };
+        }
+
+        /// <summary>Reads the start value on the first update, then moves linearly to the end value.</summary>
+        internal void Advance()
+        {
+            if (target == null)
+            {
+                Engine.tweens.Remove(this);
+                return;
+            }
+            apply = apply ?? begin();
+            elapsed += independentUpdate ? Engine.unscaledDeltaTime : Time.deltaTime;
+            bool end = elapsed >= duration;
+            Engine.Try(() => apply(end ? 1 : elapsed / duration));
+            Engine.Try(onUpdate);
+            if (end)
+            {
+                Engine.tweens.Remove(this);
+                Engine.Try(onComplete);
+            }
+        }
+
+        private class Completion : YieldInstruction
+        {
+            internal Tweener tween;
+
+            internal override bool keepWaiting
+            {
+                get { return Engine.tweens.Contains(tween); }
+            }
+        }
+    }
+
+    public static class ShortcutExtensions
+    {
+        private static float Lerp(float from, float to, float t)
+        {
+            return t >= 1 ? to : from + (to - from) * t;
+        }
+
+        private static Vector3 Lerp(Vector3 from, Vector3 to, float t)
+        {
+            return t >= 1 ? to : from + (to - from) * t;
+        }
+
+        /// <summary>Turns each Euler axis the short way round.</summary>
+        private static Vector3 Turn(Vector3 from, Vector3 to, float t)
+        {
+            Func<float, float, float> delta = (a, b) => ((b - a) % 360 + 540) % 360 - 180;
+            return t >= 1 ? to : from + new Vector3(delta(from.x, to.x), delta(from.y, to.y), delta(from.z, to.z)) * t;
+        }
+
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                Vector3 start = target.position;
+                return t => target.position = Lerp(start, endValue, t);
+            });
+        }
+
+        public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                Vector3 start = target.eulerAngles;
+                return t => target.eulerAngles = Turn(start, endValue, t);
+            });
+        }
+
+        public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                Vector3 start = target.localEulerAngles;
+                return t => target.localEulerAngles = Turn(start, endValue, t);
+            });
+        }
+
+        public static Tweener DOScale(this Transform target, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                Vector3 start = target.localScale;
+                return t => target.localScale = Lerp(start, new Vector3(endValue, endValue, endValue), t);
+            });
+        }
+
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                float start = target.localScale.y;
+                return t => target.localScale.y = Lerp(start, endValue, t);
+            });
+        }
+
+        public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                float start = target.localPosition.x;
+                return t => target.localPosition.x = Lerp(start, endValue, t);
+            });
+        }
+
+        public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                float start = target.localPosition.y;
+                return t => target.localPosition.y = Lerp(start, endValue, t);
+            });
+        }
+
+        public static Tweener DOFade(this Material target, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                float start = target.color.a;
+                return t => target.color.a = Lerp(start, endValue, t);
+            });
+        }
+
+        public static Tweener DOFade(this Text target, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                float start = target.color.a;
+                return t => target.color.a = Lerp(start, endValue, t);
+            });
+        }
+
+        public static Tweener DOFillAmount(this Image target, float endValue, float duration)
+        {
+            return new Tweener(target, duration, () =>
+            {
+                float start = target.fillAmount;
+                return t => target.fillAmount = Lerp(start, endValue, t);
+            });
+        }
+    }
+}
