@@ -15,7 +15,7 @@ namespace DG.Tweening
         private Action onComplete;
         private Action onUpdate;
         private bool independentUpdate;
-        private float elapsed;
+        private double elapsed;
 
         internal Tweener(Object target, float duration, Func<Action<float>> begin)
         {
@@ -58,8 +58,8 @@ namespace DG.Tweening
             }
             apply = apply ?? begin();
             elapsed += independentUpdate ? Engine.unscaledDeltaTime : Time.deltaTime;
-            bool end = elapsed >= duration;
-            Engine.Try(() => apply(end ? 1 : elapsed / duration));
+            bool end = elapsed >= duration - 1e-6;
+            Engine.Try(() => apply(end ? 1 : (float)(elapsed / duration)));
             Engine.Try(onUpdate);
             if (end)
             {

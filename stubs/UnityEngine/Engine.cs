@@ -76,6 +76,11 @@ namespace UnityEngine
                     }
                 }
             }
+            // DOTween advances in the Update phase, before Invoke calls and coroutines.
+            foreach (Tweener t in tweens.ToArray())
+            {
+                t.Advance();
+            }
             foreach (var invoke in invokes.ToArray())
             {
                 if (invoke.due <= now + 1e-6)
@@ -97,10 +102,6 @@ namespace UnityEngine
                 {
                     Advance(r);
                 }
-            }
-            foreach (Tweener t in tweens.ToArray())
-            {
-                t.Advance();
             }
             foreach (var item in destroyQueue.ToArray())
             {
