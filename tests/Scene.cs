@@ -15,10 +15,7 @@ static class Scene
     public static GameManager Manager;
     public static MissionAI Mission;
 
-    /// <summary>
-    /// An empty scene on the level with a GameManager and a MissionAI that is found but not
-    /// started; its free-look camera rig and car camera have their components.
-    /// </summary>
+    /// <summary>An empty scene on the level, with a GameManager and a MissionAI that is found but not started.</summary>
     public static void Level(int level)
     {
         Engine.Reset();
@@ -31,10 +28,7 @@ static class Scene
         Mission.playerCamera.AddComponent<RCC_Camera>();
     }
 
-    /// <summary>
-    /// An active object with T; each empty GameObject, Transform or component field of T gets an
-    /// inactive object of its own, named after the field.
-    /// </summary>
+    /// <summary>An active object with T; each empty object, transform or component field gets an inactive object.</summary>
     public static T Make<T>(string name = "GameObject") where T : Component, new()
     {
         T made = new GameObject(name).AddComponent<T>();
@@ -57,7 +51,7 @@ static class Scene
 
     public static T Field<T>(object owner, string name)
     {
-        return (T)owner.GetType().GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).GetValue(owner);
+        return (T)owner.GetType().GetField(name).GetValue(owner);
     }
 
     /// <summary>A contact's other side: an object with a BoxCollider.</summary>
@@ -71,7 +65,7 @@ static class Scene
     public static void Near(Vector3 expected, Vector3 actual, float tolerance = 0.01f)
     {
         Vector3 d = expected - actual;
-        Assert.True(Math.Abs(d.x) + Math.Abs(d.y) + Math.Abs(d.z) < tolerance, "expected " + expected + ", was " + actual);
+        Assert.True(Math.Abs(d.x) + Math.Abs(d.y) + Math.Abs(d.z) < tolerance, expected + " / " + actual);
     }
 
     public static string Output(Action action)
@@ -79,14 +73,8 @@ static class Scene
         TextWriter console = Console.Out;
         StringWriter output = new StringWriter();
         Console.SetOut(output);
-        try
-        {
-            action();
-        }
-        finally
-        {
-            Console.SetOut(console);
-        }
+        action();
+        Console.SetOut(console);
         return output.ToString();
     }
 }
