@@ -134,58 +134,44 @@ namespace DG.Tweening
             });
         }
 
-        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        /// <summary>A tween of one float, read by get at its start and written by set.</summary>
+        private static Tweener To(Object target, float duration, Func<float> get, Action<float> set, float endValue)
         {
             return new Tweener(target, duration, () =>
             {
-                float start = target.localScale.y;
-                return t => target.localScale.y = Lerp(start, endValue, t);
+                float start = get();
+                return t => set(Lerp(start, endValue, t));
             });
+        }
+
+        public static Tweener DOScaleY(this Transform target, float endValue, float duration)
+        {
+            return To(target, duration, () => target.localScale.y, v => target.localScale.y = v, endValue);
         }
 
         public static Tweener DOLocalMoveX(this Transform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float start = target.localPosition.x;
-                return t => target.localPosition.x = Lerp(start, endValue, t);
-            });
+            return To(target, duration, () => target.localPosition.x, v => target.localPosition.x = v, endValue);
         }
 
         public static Tweener DOLocalMoveY(this Transform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float start = target.localPosition.y;
-                return t => target.localPosition.y = Lerp(start, endValue, t);
-            });
+            return To(target, duration, () => target.localPosition.y, v => target.localPosition.y = v, endValue);
         }
 
         public static Tweener DOFade(this Material target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float start = target.color.a;
-                return t => target.color.a = Lerp(start, endValue, t);
-            });
+            return To(target, duration, () => target.color.a, v => target.color.a = v, endValue);
         }
 
         public static Tweener DOFade(this Text target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float start = target.color.a;
-                return t => target.color.a = Lerp(start, endValue, t);
-            });
+            return To(target, duration, () => target.color.a, v => target.color.a = v, endValue);
         }
 
         public static Tweener DOFillAmount(this Image target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                float start = target.fillAmount;
-                return t => target.fillAmount = Lerp(start, endValue, t);
-            });
+            return To(target, duration, () => target.fillAmount, v => target.fillAmount = v, endValue);
         }
     }
 }
