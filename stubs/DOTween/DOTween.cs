@@ -98,40 +98,34 @@ namespace DG.Tweening
             return t >= 1 ? to : from + new Vector3(delta(from.x, to.x), delta(from.y, to.y), delta(from.z, to.z)) * t;
         }
 
-        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
+        /// <summary>A tween of one vector, read by get at its start, mixed towards the end and written by set.</summary>
+        private static Tweener To(Object target, float duration, Func<Vector3> get, Action<Vector3> set, Vector3 endValue, Func<Vector3, Vector3, float, Vector3> mix)
         {
             return new Tweener(target, duration, () =>
             {
-                Vector3 start = target.position;
-                return t => target.position = Lerp(start, endValue, t);
+                Vector3 start = get();
+                return t => set(mix(start, endValue, t));
             });
+        }
+
+        public static Tweener DOMove(this Transform target, Vector3 endValue, float duration)
+        {
+            return To(target, duration, () => target.position, v => target.position = v, endValue, Lerp);
         }
 
         public static Tweener DORotate(this Transform target, Vector3 endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                Vector3 start = target.eulerAngles;
-                return t => target.eulerAngles = Turn(start, endValue, t);
-            });
+            return To(target, duration, () => target.eulerAngles, v => target.eulerAngles = v, endValue, Turn);
         }
 
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                Vector3 start = target.localEulerAngles;
-                return t => target.localEulerAngles = Turn(start, endValue, t);
-            });
+            return To(target, duration, () => target.localEulerAngles, v => target.localEulerAngles = v, endValue, Turn);
         }
 
         public static Tweener DOScale(this Transform target, float endValue, float duration)
         {
-            return new Tweener(target, duration, () =>
-            {
-                Vector3 start = target.localScale;
-                return t => target.localScale = Lerp(start, new Vector3(endValue, endValue, endValue), t);
-            });
+            return To(target, duration, () => target.localScale, v => target.localScale = v, new Vector3(endValue, endValue, endValue), Lerp);
         }
 
         /// <summary>A tween of one float, read by get at its start and written by set.</summary>
