@@ -120,6 +120,8 @@ public class LevelTests
         GameObject wall = Scene.Other("Closed").gameObject;
         wall.transform.position = new Vector3(0, 0, 20);
         wall.GetComponent<BoxCollider>().size = new Vector3(10, 10, 1);
+        train.gameObject.AddComponent<BoxCollider>().size = new Vector3(3, 4, 12);
+        Scene.Other("Beside").transform.position = new Vector3(-8, 0, 10);
         return train;
     }
 

@@ -46,7 +46,7 @@ namespace UnityEngine
 
     public static class Physics
     {
-        /// <summary>The nearest enabled BoxCollider of an active object whose axis-aligned box the ray meets.</summary>
+        /// <summary>The nearest enabled BoxCollider of an active object whose axis-aligned box the ray meets; a box that holds the origin is passed over.</summary>
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
         {
             hitInfo = default(RaycastHit);
@@ -73,12 +73,12 @@ namespace UnityEngine
                         if (d[i] == 0)
                         {
                             t1 = Math.Abs(o[i] - center[i]) <= half[i] ? float.NegativeInfinity : float.PositiveInfinity;
-                            t2 = -t1;
+                            t2 = float.PositiveInfinity;
                         }
                         near = Math.Max(near, Math.Min(t1, t2));
                         far = Math.Min(far, Math.Max(t1, t2));
                     }
-                    if (near <= far)
+                    if (near <= far && near > 0)
                     {
                         best = near;
                         hitInfo.transform = go.transform;
