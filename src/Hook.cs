@@ -63,7 +63,7 @@ public class Hook : MonoBehaviour
 
     /// <summary>
     /// pickPosition is set only for levels 2, 4, 6, 10, 11 and 12; on any other level it stays null
-    /// and a pickup would fail at the DOMove call.
+    /// and the load stays where it met the hook.
     /// </summary>
     void Start()
     {
@@ -91,10 +91,13 @@ public class Hook : MonoBehaviour
             other.gameObject.transform.parent = this.gameObject.transform;
             var rb = other.gameObject.GetComponent<Rigidbody>();
             Destroy(rb);
-            other.gameObject.transform.DOMove(pickPosition.transform.position, 0.5f)
-                .OnComplete(() =>
-                {
-                });
+            if (pickPosition != null)
+            {
+                other.gameObject.transform.DOMove(pickPosition.transform.position, 0.5f)
+                    .OnComplete(() =>
+                    {
+                    });
+            }
 
             // On levels 10 to 12 the WellConstruction on this object gets control; on every other
             // level the mobile crane is halted instead.
@@ -133,9 +136,11 @@ public class Hook : MonoBehaviour
         }
 
         // The carried load is taken as child index 1 of the hook, which assumes index 0 is another
-        // fixed child.
-        if (other.gameObject.name == "Box")
+        // fixed child; an empty hook places nothing.
+        if (other.gameObject.name == "Box" && isPick)
         {
+            // The callbacks below run after count++, so the levels 4 and 2 read count as it was here.
+            int placed = count;
             placingObject = gameObject.transform.GetChild(1).gameObject;
             // On level 4 the load is only placed if one is held; count picks the slot, and the
             // switch to the loader happens once the second placement (count 1) has finished
@@ -149,7 +154,7 @@ public class Hook : MonoBehaviour
                 placingObject.transform.DOMove(level4Positions[count].transform.position, 2f)
                     .OnComplete(() =>
                     {
-                        if (count >= 1)
+                        if (placed >= 1)
                         {
                             SwithToLoader();
                         }
@@ -164,9 +169,8 @@ public class Hook : MonoBehaviour
                 placingObject.transform.DOMove(level2Positions[count].transform.position, 1f)
                     .OnComplete(() =>
                     {
-                        // The tween callback reads count after the increment below has run, so the
-                        // level switches once the sixth load, count 5 at entry, lands.
-                        if (count >= 5)
+                        // The level switches once the sixth load, count 5 at entry, lands.
+                        if (placed >= 5)
                         {
                             print("Switch to Loader");
                             SwithToLoader();
@@ -192,8 +196,6 @@ public class Hook : MonoBehaviour
                     });
             }
 
-            // These run on every "Box" contact, held or not, so count advances even when nothing
-            // is placed.
             isPick = false;
 
             count++;
@@ -259,16 +261,18 @@ public class Hook : MonoBehaviour
             new Vector3(rodsPositions[count].transform.localEulerAngles.x,
                 rodsPositions[count].transform.localEulerAngles.y,
                 rodsPositions[count].transform.localEulerAngles.z), time);
-        // The recursive call comes before the range check, so placement runs past childCount - 1
-        // until the lists run out.
+        // The next rod starts only while one is left, and the reset waits for the last.
         placingRods[count].transform.DOMove(rodsPositions[count].transform.position, time).OnComplete(() =>
         {
             count++;
             Destroy(rodsPositions[count - 1]);
 
-            PlacingRods();
+            if (count < childCount)
+            {
+                PlacingRods();
+            }
 
-            if (count >= childCount - 1)
+            if (count >= childCount)
             {
                 StartCoroutine(WaitForToComplete());
             }

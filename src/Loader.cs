@@ -201,8 +201,8 @@ public class Loader : MonoBehaviour
     }
 
     /// <summary>
-    /// UnloadLoader is called once per loaded child, restarting the same tweens each time; the
-    /// pieces get physics so they slide out.
+    /// UnloadLoader is called once for all loaded children; the pieces get physics so they slide
+    /// out.
     /// </summary>
     void Unloading()
     {
@@ -211,8 +211,9 @@ public class Loader : MonoBehaviour
         {
             loadingPart.transform.GetChild(i).gameObject.GetComponent<BoxCollider>().enabled = true;
             loadingPart.transform.GetChild(i).gameObject.AddComponent<Rigidbody>();
-            UnloadLoader();
         }
+
+        UnloadLoader();
     }
 
 

@@ -81,8 +81,8 @@ public class Magnet : MonoBehaviour
     }
 
     /// <summary>
-    /// Same recursive chain as the hook: each 0.2 second move starts the next one before checking
-    /// whether the last marker was reached.
+    /// Same recursive chain as the hook: each 0.2 second move starts the next one while a marker
+    /// is left, and the reset waits for the last.
     /// </summary>
     void PlacingRods()
     {
@@ -91,9 +91,12 @@ public class Magnet : MonoBehaviour
         {
             count++;
 
-            PlacingRods();
+            if (count < childCount)
+            {
+                PlacingRods();
+            }
 
-            if (count >= childCount - 1)
+            if (count >= childCount)
             {
                 StartCoroutine(WaitForToComplete());
             }
@@ -125,11 +128,10 @@ public class Magnet : MonoBehaviour
             {
                 parent.gameObject.transform.GetChild(i).gameObject.AddComponent<Rigidbody>();
                 parent.gameObject.transform.GetChild(i).gameObject.GetComponent<MeshCollider>().enabled = true;
-               
-                 // One WaitToChangeParent coroutine is started per child, so the reparenting pass
-                 // runs childCount times.
-                 StartCoroutine(WaitToChangeParent());
             }
+
+            // One WaitToChangeParent coroutine moves every child.
+            StartCoroutine(WaitToChangeParent());
         
         // taskCount is read in WaitToChangeParent one second later, so the third drop (after the
         // increment to 2) leads to the loader switch.
@@ -147,19 +149,19 @@ public class Magnet : MonoBehaviour
     IEnumerator WaitToChangeParent()
     {
         yield return new WaitForSeconds(1);
-        // Moving a child to loaderLodingGO shifts the remaining children down, so indexing by i
-        // skips every other one.
+        // Moving a child to loaderLodingGO shifts the remaining children down, so the first child
+        // is taken each time.
         for (int i = 0; i < childCount; i++)
         {
             print("i: " + i);
             print("Child Count: " + childCount);
-            parent.gameObject.transform.GetChild(i).gameObject.transform.parent = loaderLodingGO.transform;
-            // Inside the loop, so SwitchToLoader can be called once per child on the final drop.
-            if (taskCount >= 2)
-            {
-                print("Switch to Loader");
-                SwitchToLoader();
-            }
+            parent.gameObject.transform.GetChild(0).gameObject.transform.parent = loaderLodingGO.transform;
+        }
+
+        if (taskCount >= 2)
+        {
+            print("Switch to Loader");
+            SwitchToLoader();
         }
     }
     

@@ -109,8 +109,12 @@ public class MobileCran : MonoBehaviour
         switch (StateLBow)
         {
             case 1:
-                // The rod grows 0.05 per step with no upper limit and shrinks only down to its
-                // start length of 0.3210275.
+                // The rod grows 0.05 per step up to maxLBow and shrinks only down to its start
+                // length of 0.3210275.
+                if (yAxis >= maxLBow)
+                {
+                    break;
+                }
                 yAxis += .05f;
                 float value = Mathf.Abs(0 - yAxis);
                 cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, value , cranRod.transform.localScale.z);
@@ -118,9 +122,7 @@ public class MobileCran : MonoBehaviour
             case -1:
                 if (yAxis <= .3210275f)
                 {
-                    // return ends the whole FixedUpdate, so the rope does not move on this step
-                    // either.
-                    return;
+                    break;
                 }
                 yAxis -= .05f;
                 float value1 = Mathf.Abs(0 - yAxis); 

@@ -19,8 +19,9 @@ public class PlayAudio : MonoBehaviour
     {
         _aud = gameObject.AddComponent<AudioSource>();
         _aud.volume = .25f;
-        // The sound is only audible close by, falling off within 5 units.
+        // The sound is 3D, so it is only audible close by, falling off within 5 units.
         _aud.maxDistance = 5;
+        _aud.spatialBlend = 1;
         timeLeft = t;
         if (isHorse)
         {

@@ -30,6 +30,7 @@ public class RoadCreator : MonoBehaviour
     int totalObjects;
     float percentage;
     int currCount;
+    bool switched = false;
 
     [Header("Switch to Creator")]
     public GameObject roadCreator;
@@ -73,7 +74,6 @@ public class RoadCreator : MonoBehaviour
 
     public void ProgressBar()
     {
-        bool switched = false;
         currCount++;
 
         // Percent cleared as a float, e.g. 4 of 10 quads gives 40.
@@ -82,8 +82,7 @@ public class RoadCreator : MonoBehaviour
         fillImage.DOFillAmount(percentage / 100, 2).OnUpdate(() =>
          {
              progressCount.text = ((int)(fillImage.fillAmount * 100)).ToString() + "%";
-             // switched is local, so it only stops repeats within one fill tween; a later call
-             // with a new tween can fire the switch again.
+             // switched keeps every later fill tween past 80% from firing the switch again.
              if (percentage >= 80 && switched == false)
              {
                  if (Preferences.Instance.Level == 9)

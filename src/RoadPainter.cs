@@ -16,6 +16,7 @@ public class RoadPainter : MonoBehaviour
     int totalObjects;
     float percentage;
     int currCount;
+    bool switched = false;
     // Use this for initialization
     void Start()
     {
@@ -45,7 +46,6 @@ public class RoadPainter : MonoBehaviour
     public void ProgressBar()
     {
 
-        bool switched = false;
         currCount++;
 
         percentage = ((float)currCount / (float)totalObjects) * 100f;
@@ -53,8 +53,7 @@ public class RoadPainter : MonoBehaviour
         fillImage.DOFillAmount(percentage / 100, 2).OnUpdate(() =>
         {
             progressCount.text = ((int)(fillImage.fillAmount * 100)).ToString() + "%";
-            // Every fill tween that runs past 80% may call LevelComplete again, since switched
-            // resets on each call.
+            // switched keeps every later fill tween past 80% from calling LevelComplete again.
             if (percentage >= 80 && switched == false)
             {
                 if (Preferences.Instance.Level == 9)
@@ -83,7 +82,8 @@ public class RoadPainter : MonoBehaviour
         if (othe.gameObject.name == "Road" && Preferences.Instance.Level == 9)
         {
             // The piece fades over 0.2 seconds and is only counted once it is destroyed, so a fast
-            // pass counts it later.
+            // pass counts it later; its collider is off so it is counted once.
+            othe.enabled = false;
             othe.gameObject.GetComponent<MeshRenderer>().material.DOFade(0, 0.2f).OnComplete(() =>
              {
                  Destroy(othe.gameObject);

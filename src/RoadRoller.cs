@@ -55,13 +55,14 @@ public class RoadRoller : MonoBehaviour
         fillImage.DOFillAmount(percentage / 100, 2).OnUpdate(() =>
          {
              progressCount.text = ((int)(fillImage.fillAmount * 100)).ToString() + "%";
-             // With no guard, every tween update past 80% calls LevelComplete on level 5.
-             if (percentage >= 80)
+             // isReached lets only the first tween update past 80% call LevelComplete on level 5.
+             if (percentage >= 80 && isReached)
              {
                  if (Preferences.Instance.Level == 5)
                  {
                      FindObjectOfType<GameManager>().LevelComplete();
                  }
+                 isReached = false;
              }
 
          }).WaitForCompletion();

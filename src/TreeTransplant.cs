@@ -60,17 +60,18 @@ public class TreeTransplant : MonoBehaviour
             newTree.transform.parent = null;
 
             newTree.transform.DOScale(1.103181f, 0.5f);
-            // treePositions needs at least 13 entries; count only rises when a tween finishes, so
-            // two triggers within 0.5 seconds aim for the same slot.
-            newTree.transform.DOLocalRotate(new Vector3(treePositions[count].transform.localEulerAngles.x, treePositions[count].transform.localEulerAngles.y, treePositions[count].transform.localEulerAngles.z), 0.5f);
-            newTree.transform.DOMove(treePositions[count].transform.position, 0.5f).OnComplete(() =>
+            // treePositions needs at least 13 entries; count rises as each tree sets off, so two
+            // triggers within 0.5 seconds aim for different slots.
+            int slot = count;
+            count++;
+            newTree.transform.DOLocalRotate(new Vector3(treePositions[slot].transform.localEulerAngles.x, treePositions[slot].transform.localEulerAngles.y, treePositions[slot].transform.localEulerAngles.z), 0.5f);
+            newTree.transform.DOMove(treePositions[slot].transform.position, 0.5f).OnComplete(() =>
            {
                newTree.transform.parent = treesToDeactive.gameObject.transform;
-               count++;
 
                // The thirteenth planted tree starts the final sequence and moves the vehicle to
                // positionA.
-               if (count >= 13)
+               if (slot >= 12)
                {
                    AnimationFinal();
                    gameObject.transform.position = positionA.transform.position;

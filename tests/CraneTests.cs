@@ -30,8 +30,9 @@ public class CraneTests
         crane.StateBody = 0;
 
         crane.StateLBow = 1;
-        Engine.Run(0.2f);
-        Assert.Equal(0.821f, crane.cranRod.transform.localScale.y, 0.001f);
+        crane.maxLBow = 0.9f;
+        Engine.Run(1);
+        Assert.Equal(0.921f, crane.cranRod.transform.localScale.y, 0.001f);
         crane.StateLBow = -1;
         Engine.Run(1);
         Assert.InRange(crane.cranRod.transform.localScale.y, 0.27f, 0.33f);
@@ -101,7 +102,7 @@ public class CraneTests
         hook.level104PickPos.transform.position = new Vector3(0, -2, 0);
         hook.carCamera.AddComponent<RCC_Camera>();
         hook.freeRegCamera.SetActive(true);
-        hook.level2Positions = hook.level4Positions = Enumerable.Range(0, 5).Select(i => new GameObject("Slot").transform).ToArray();
+        hook.level2Positions = hook.level4Positions = Enumerable.Range(0, 6).Select(i => new GameObject("Slot").transform).ToArray();
         foreach (Transform slot in hook.level2Positions)
         {
             slot.position = new Vector3(20, 0, 0);
@@ -144,8 +145,8 @@ public class CraneTests
     }
 
     [Theory]
-    [InlineData(4, 1, "Drive loader to the construction site")]
-    [InlineData(2, 5, "Drive loader outside the construction site")]
+    [InlineData(4, 2, "Drive loader to the construction site")]
+    [InlineData(2, 6, "Drive loader outside the construction site")]
     public void HookLoadsTheLoaderAndHandsOverWhenTheLastLoadLands(int level, int loads, string task)
     {
         Hook hook = MakeHook(level);
@@ -155,6 +156,7 @@ public class CraneTests
         for (int i = 0; i < loads; i++)
         {
             Assert.False(Scene.Manager.blinkingScreen.activeSelf);
+            hook.gameObject.SendMessage("OnTriggerEnter", box);
             load = Pick(hook);
             Assert.Equal(level != 2, load.transform.GetChild(0).gameObject.activeSelf);
             hook.gameObject.SendMessage("OnTriggerEnter", box);
@@ -171,6 +173,7 @@ public class CraneTests
         Assert.False(hook.mCranFreak.activeSelf || hook.freeRegCamera.activeSelf || hook.craneM.activeSelf);
         Assert.Same(hook.loaderRCC.transform, hook.carCamera.GetComponent<RCC_Camera>().playerCar);
         Assert.Equal(level == 4, box != null);
+        Assert.Empty(Scene.Errors.ToString());
     }
 
     [Theory]
@@ -225,6 +228,7 @@ public class CraneTests
         Assert.Equal("Place Plates at the marked area", Scene.Mission.txtStory.text);
         Assert.True(hook.plates.activeSelf);
         Assert.False(hook.pillerClimber.activeSelf);
+        Assert.Empty(Scene.Errors.ToString());
     }
 
     [Fact]
@@ -294,6 +298,7 @@ public class CraneTests
         Engine.Run(3.5f);
         Assert.False(magnet.loaderLodingGO.transform.GetChild(0).GetComponent<MeshCollider>().enabled);
         Assert.True(magnet.loaderLodingGO.transform.GetChild(0).GetComponent<Rigidbody>() == null);
+        Assert.Empty(Scene.Errors.ToString());
     }
 
     static Loader MakeLoader(int level)

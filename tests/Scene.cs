@@ -14,11 +14,13 @@ static class Scene
 {
     public static GameManager Manager;
     public static MissionAI Mission;
+    public static StringWriter Errors;
 
-    /// <summary>An empty scene on the level, with a GameManager and a MissionAI that is found but not started.</summary>
+    /// <summary>An empty scene on the level, with a GameManager and a MissionAI that is found but not started; Errors gets what the engine logs.</summary>
     public static void Level(int level)
     {
         Engine.Reset();
+        Console.SetError(Errors = new StringWriter());
         Preferences.Instance.Level = level;
         Manager = Make<GameManager>("GameManager");
         Mission = Make<MissionAI>("MissionAI");

@@ -164,24 +164,25 @@ public class VehicleTests
         Assert.True(Scene.Manager.levelCompletePanel.activeSelf);
     }
 
-    /// <summary>Whether the level completes with the last piece and not before.</summary>
-    static bool CompletesWithTheLast(Component vehicle, Collider[] pieces, string message, float wait)
+    /// <summary>The pieces, counted from 1, after which the level-complete panel shows; it is hidden after each.</summary>
+    static string Completions(Component vehicle, Collider[] pieces, string message, float wait)
     {
-        bool early = false;
-        foreach (Collider piece in pieces)
+        string shown = "";
+        for (int i = 0; i < pieces.Length; i++)
         {
-            early |= Scene.Manager.levelCompletePanel.activeSelf;
-            vehicle.gameObject.SendMessage(message, message == "OnCollisionEnter" ? new Collision(piece.gameObject) : piece);
+            vehicle.gameObject.SendMessage(message, message == "OnCollisionEnter" ? new Collision(pieces[i].gameObject) : pieces[i]);
             Engine.Run(wait);
+            shown += Scene.Manager.levelCompletePanel.activeSelf ? (i + 1).ToString() : "";
+            Scene.Manager.levelCompletePanel.SetActive(false);
         }
-        return !early && Scene.Manager.levelCompletePanel.activeSelf;
+        return shown;
     }
 
     [Theory]
-    [InlineData(5, "OnTriggerEnter", true)]
-    [InlineData(1, "OnTriggerEnter", false)]
-    [InlineData(1, "OnCollisionEnter", true)]
-    public void RoadRollerSinksStonesAndCompletes(int level, string contact, bool completes)
+    [InlineData(5, "OnTriggerEnter", "4")]
+    [InlineData(1, "OnTriggerEnter", "")]
+    [InlineData(1, "OnCollisionEnter", "5")]
+    public void RoadRollerSinksStonesAndCompletes(int level, string contact, string completions)
     {
         Scene.Level(level);
         Collider[] stones = Loads("Stone", 5);
@@ -192,11 +193,9 @@ public class VehicleTests
         RoadRoller roller = Scene.Make<RoadRoller>();
         Engine.Step();
         Assert.Equal(level == 5, roller.progressBar.activeSelf);
-        Collider[] crushed = contact == "OnTriggerEnter" ? stones.Take(4).ToArray() : stones;
-        Assert.Equal(completes, CompletesWithTheLast(roller, crushed, contact, 2.1f));
+        Assert.Equal(completions, Completions(roller, stones, contact, 2.1f));
         Assert.True(stones[0] == null);
-        Assert.False(stones[4] == null && contact == "OnTriggerEnter");
-        Assert.Equal(contact == "OnTriggerEnter" ? "80%" : "0%", roller.progressCount.text);
+        Assert.Equal(contact == "OnTriggerEnter" ? "100%" : "0%", roller.progressCount.text);
     }
 
     [Fact]
@@ -233,8 +232,8 @@ public class VehicleTests
         }
         RoadPainter painter = Scene.Make<RoadPainter>();
         Engine.Step();
-        Assert.True(CompletesWithTheLast(painter, roads.Take(4).ToArray(), "OnTriggerEnter", 2.5f));
-        Assert.True(roads[3] == null);
-        Assert.Equal("80%", painter.progressCount.text);
+        Assert.Equal("4", Completions(painter, roads, "OnTriggerEnter", 2.5f));
+        Assert.True(roads[4] == null);
+        Assert.Equal("100%", painter.progressCount.text);
     }
 }

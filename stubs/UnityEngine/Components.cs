@@ -128,6 +128,7 @@ namespace UnityEngine
     {
         public float volume = 1;
         public float maxDistance = 500;
+        public float spatialBlend;
 
         /// <summary>There is no sound device: the clip's name is logged.</summary>
         public void PlayOneShot(AudioClip clip)
