@@ -22,7 +22,7 @@ public class Buildozer : MonoBehaviour
     public void ProgressBar()
     {
         int currCount = totalObjects - GameObject.FindGameObjectsWithTag("PickAble").Length;
-        float percentage = ((float)currCount / (float)totalObjects) * 100f;
+        float percentage = ((float)currCount / totalObjects) * 100f;
         progressCount.text = ((int)percentage).ToString() + "%";
         fillImage.fillAmount = percentage / 100;
         if (percentage >= 80)

@@ -116,8 +116,7 @@ public class MobileCran : MonoBehaviour
                     break;
                 }
                 yAxis += .05f;
-                float value = Mathf.Abs(0 - yAxis);
-                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, value , cranRod.transform.localScale.z);
+                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, Mathf.Abs(yAxis), cranRod.transform.localScale.z);
                 break;
             case -1:
                 if (yAxis <= .3210275f)
@@ -125,8 +124,7 @@ public class MobileCran : MonoBehaviour
                     break;
                 }
                 yAxis -= .05f;
-                float value1 = Mathf.Abs(0 - yAxis); 
-                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, value1, cranRod.transform.localScale.z);
+                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, Mathf.Abs(yAxis), cranRod.transform.localScale.z);
                 break;
         }
 
@@ -138,8 +136,7 @@ public class MobileCran : MonoBehaviour
                 return;
             }
             yAxis1 -= .01f;
-            float value22 = Mathf.Abs(0 - yAxis1); 
-            rope.transform.localScale = new Vector3(rope.transform.localScale.x, value22, rope.transform.localScale.z);
+            rope.transform.localScale = new Vector3(rope.transform.localScale.x, Mathf.Abs(yAxis1), rope.transform.localScale.z);
         }
         if (DownUpStat == 1)
         {
@@ -155,8 +152,7 @@ public class MobileCran : MonoBehaviour
                 return;
             }
             yAxis1 += .01f;
-            float value2 = Mathf.Abs(0 - yAxis1);
-            rope.transform.localScale = new Vector3(rope.transform.localScale.x, value2, rope.transform.localScale.z);
+            rope.transform.localScale = new Vector3(rope.transform.localScale.x, Mathf.Abs(yAxis1), rope.transform.localScale.z);
         }
         #endregion
     }

@@ -63,7 +63,7 @@ public class RoadCreator : MonoBehaviour
             // Integer division of 0 by the count gives 0; with no PickAble objects the count is 0
             // and this throws.
             percentage = currCount / totalObjects;
-            progressCount.text = (percentage.ToString() + "%").ToString();
+            progressCount.text = percentage.ToString() + "%";
             fillImage.fillAmount = percentage / 100;
         }
 
@@ -77,7 +77,7 @@ public class RoadCreator : MonoBehaviour
         currCount++;
 
         // Percent cleared as a float, e.g. 4 of 10 quads gives 40.
-        percentage = ((float)currCount / (float)totalObjects) * 100f;
+        percentage = ((float)currCount / totalObjects) * 100f;
         progressCount.text = percentage.ToString();
         fillImage.DOFillAmount(percentage / 100, 2).OnUpdate(() =>
          {
@@ -123,7 +123,7 @@ public class RoadCreator : MonoBehaviour
 
         if (othe.gameObject.name == "Quad" && othe.gameObject.tag == "PickAble" && Preferences.Instance.Level == 9)
         {
-            GameObject obj_3 = Instantiate(dustParticles, othe.transform.position, Quaternion.identity) as GameObject;
+            GameObject obj_3 = Instantiate(dustParticles, othe.transform.position, Quaternion.identity);
             Destroy(obj_3, 5f);
 
 

@@ -28,7 +28,7 @@ public class RoadPainter : MonoBehaviour
             currCount = totalObjects;
             totalObjects = GameObject.FindGameObjectsWithTag("PickAble").Length;
             percentage = currCount / totalObjects;
-            progressCount.text = (percentage.ToString() + "%").ToString();
+            progressCount.text = percentage.ToString() + "%";
             fillImage.fillAmount = percentage / 100;
         }
 
@@ -48,7 +48,7 @@ public class RoadPainter : MonoBehaviour
 
         currCount++;
 
-        percentage = ((float)currCount / (float)totalObjects) * 100f;
+        percentage = ((float)currCount / totalObjects) * 100f;
         progressCount.text = percentage.ToString();
         fillImage.DOFillAmount(percentage / 100, 2).OnUpdate(() =>
         {

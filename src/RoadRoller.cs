@@ -41,7 +41,7 @@ public class RoadRoller : MonoBehaviour
         currCount = totalObjects;
         totalObjects = GameObject.FindGameObjectsWithTag("PickAble").Length;
         percentage = currCount / totalObjects;
-        progressCount.text = (percentage.ToString() + "%").ToString();
+        progressCount.text = percentage.ToString() + "%";
         fillImage.fillAmount = percentage / 100;
 
     }
@@ -50,7 +50,7 @@ public class RoadRoller : MonoBehaviour
     {
         currCount++;
 
-        percentage = ((float)currCount / (float)totalObjects) * 100f;
+        percentage = ((float)currCount / totalObjects) * 100f;
         progressCount.text = percentage.ToString();
         fillImage.DOFillAmount(percentage / 100, 2).OnUpdate(() =>
          {

@@ -55,7 +55,7 @@ public class TreeTransplant : MonoBehaviour
         if (other.gameObject.name == "Grow")
         {
             // The quaternion (0, 90, 90, 0) is not normalized.
-            GameObject newTree = Instantiate(tree, instantiatPoint.transform.position, new Quaternion(0, 90, 90, 0)) as GameObject;
+            GameObject newTree = Instantiate(tree, instantiatPoint.transform.position, new Quaternion(0, 90, 90, 0));
 
             newTree.transform.parent = null;
 
