@@ -156,7 +156,7 @@ public class Hook : MonoBehaviour
                     {
                         if (placed >= 1)
                         {
-                            SwithToLoader();
+                            SwitchToLoader();
                         }
                     });
             }
@@ -173,7 +173,7 @@ public class Hook : MonoBehaviour
                         if (placed >= 5)
                         {
                             print("Switch to Loader");
-                            SwithToLoader();
+                            SwitchToLoader();
                             Destroy(other.gameObject);
                         }
                     });
@@ -208,7 +208,7 @@ public class Hook : MonoBehaviour
         }
     }
 
-    void SwithToLoader()
+    void SwitchToLoader()
     {
         FindObjectOfType<GameManager>().BlinkingScreen();
         StartCoroutine(WaitToBlinking());
@@ -274,7 +274,7 @@ public class Hook : MonoBehaviour
 
             if (count >= childCount)
             {
-                StartCoroutine(WaitForToComplete());
+                StartCoroutine(WaitToComplete());
             }
         });
     }
@@ -283,7 +283,7 @@ public class Hook : MonoBehaviour
     /// Resets the hook for the next pickup: clears the lists, destroys the carried box and
     /// re-enables the hook collider; only level 5 completes here.
     /// </summary>
-    IEnumerator WaitForToComplete()
+    IEnumerator WaitToComplete()
     {
         yield return new WaitForSeconds(time);
         count = 0;

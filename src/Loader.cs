@@ -155,7 +155,7 @@ public class Loader : MonoBehaviour
         sandParticles.SetActive(false);
     }
 
-    IEnumerator WaitTocomplete()
+    IEnumerator WaitToComplete()
     {
         yield return new WaitForSeconds(90);
         FindObjectOfType<GameManager>().LevelComplete();

@@ -98,12 +98,12 @@ public class Magnet : MonoBehaviour
 
             if (count >= childCount)
             {
-                StartCoroutine(WaitForToComplete());
+                StartCoroutine(WaitToComplete());
             }
         });
     }
 
-    IEnumerator WaitForToComplete()
+    IEnumerator WaitToComplete()
     {
         yield return new WaitForSeconds(.2f);
         count = 0;
@@ -194,11 +194,11 @@ public class Magnet : MonoBehaviour
         // The loaded pieces' physics is removed after 3 seconds, giving them time to settle in the
         // loader before they are frozen in place.
         childCount = loaderLodingGO.gameObject.transform.childCount;
-        StartCoroutine(WitToDeactiveColliders());
+        StartCoroutine(WaitToDeactiveColliders());
     }
 
 
-    IEnumerator WitToDeactiveColliders()
+    IEnumerator WaitToDeactiveColliders()
     {
         yield return new WaitForSeconds(3);
         for (int i = 0; i < childCount; i++)

@@ -65,7 +65,7 @@ public class Mixture : MonoBehaviour
         if(Preferences.Instance.Level == 7)
         {
             allControlls.SetActive(false);
-            NewCameView();
+            NewCameraView();
         }
         moveRight = false;
         onButton.SetActive(false);
@@ -119,7 +119,7 @@ public class Mixture : MonoBehaviour
         }
     }
 
-    private void NewCameView()
+    private void NewCameraView()
     {
         FindObjectOfType<MissionAI>().txtStory.text = "Throw mixer to make the base of castle";
         FindObjectOfType<GameManager>().ShowInstructions();

@@ -38,8 +38,8 @@ public class MobileCran : MonoBehaviour
     public GameObject SilencerParticles;
     private bool moveUp;
     private bool moveDown;
-    private float yAxis = .3210275f;
-    private float yAxis1 = .3766888f;
+    private float rodLength = .3210275f;
+    private float ropeLength = .3766888f;
     private void Start()
     {
         // Range(0, 4) returns 0 to 3, so rain shows about one start in four.
@@ -111,32 +111,32 @@ public class MobileCran : MonoBehaviour
             case 1:
                 // The rod grows 0.05 per step up to maxLBow and shrinks only down to its start
                 // length of 0.3210275.
-                if (yAxis >= maxLBow)
+                if (rodLength >= maxLBow)
                 {
                     break;
                 }
-                yAxis += .05f;
-                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, Mathf.Abs(yAxis), cranRod.transform.localScale.z);
+                rodLength += .05f;
+                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, Mathf.Abs(rodLength), cranRod.transform.localScale.z);
                 break;
             case -1:
-                if (yAxis <= .3210275f)
+                if (rodLength <= .3210275f)
                 {
                     break;
                 }
-                yAxis -= .05f;
-                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, Mathf.Abs(yAxis), cranRod.transform.localScale.z);
+                rodLength -= .05f;
+                cranRod.transform.localScale = new Vector3(cranRod.transform.localScale.x, Mathf.Abs(rodLength), cranRod.transform.localScale.z);
                 break;
         }
 
         if (DownUpStat == -1)
         {
             // The rope length stays between 0.1 and 1.033676, changing 0.01 per step.
-            if (yAxis1 <= .1f)
+            if (ropeLength <= .1f)
             {
                 return;
             }
-            yAxis1 -= .01f;
-            rope.transform.localScale = new Vector3(rope.transform.localScale.x, Mathf.Abs(yAxis1), rope.transform.localScale.z);
+            ropeLength -= .01f;
+            rope.transform.localScale = new Vector3(rope.transform.localScale.x, Mathf.Abs(ropeLength), rope.transform.localScale.z);
         }
         if (DownUpStat == 1)
         {
@@ -144,21 +144,21 @@ public class MobileCran : MonoBehaviour
             // coroutine starts on every step in the meantime.
             if (stopMove)
             {
-                StartCoroutine(WaitToTrue());
+                StartCoroutine(WaitToAllowMove());
                 return;
             }
-            if (yAxis1 >= 1.033676f)
+            if (ropeLength >= 1.033676f)
             {
                 return;
             }
-            yAxis1 += .01f;
-            rope.transform.localScale = new Vector3(rope.transform.localScale.x, Mathf.Abs(yAxis1), rope.transform.localScale.z);
+            ropeLength += .01f;
+            rope.transform.localScale = new Vector3(rope.transform.localScale.x, Mathf.Abs(ropeLength), rope.transform.localScale.z);
         }
         #endregion
     }
 
 
-    IEnumerator WaitToTrue()
+    IEnumerator WaitToAllowMove()
     {
         yield return new WaitForSeconds(2);
         stopMove = false;

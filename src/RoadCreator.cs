@@ -97,7 +97,7 @@ public class RoadCreator : MonoBehaviour
 
     }
 
-    IEnumerator WaitToComplet()
+    IEnumerator WaitToComplete()
     {
         yield return new WaitForSeconds(40f);
         FindObjectOfType<GameManager>().LevelComplete();
@@ -118,32 +118,32 @@ public class RoadCreator : MonoBehaviour
 
 
 
-    void OnTriggerEnter(Collider othe)
+    void OnTriggerEnter(Collider other)
     {
 
-        if (othe.gameObject.name == "Quad" && othe.gameObject.tag == "PickAble" && Preferences.Instance.Level == 9)
+        if (other.gameObject.name == "Quad" && other.gameObject.tag == "PickAble" && Preferences.Instance.Level == 9)
         {
-            GameObject obj_3 = Instantiate(dustParticles, othe.transform.position, Quaternion.identity);
-            Destroy(obj_3, 5f);
+            GameObject dust = Instantiate(dustParticles, other.transform.position, Quaternion.identity);
+            Destroy(dust, 5f);
 
 
             // The collider is turned off before the quad is destroyed so it cannot trigger again.
-            othe.gameObject.GetComponent<BoxCollider>().enabled = false;
+            other.gameObject.GetComponent<BoxCollider>().enabled = false;
 
             ProgressBar();
 
 
-            Destroy(othe.gameObject);
+            Destroy(other.gameObject);
         }
     }
 
     void SwitchToRoadCreator()
     {
         FindObjectOfType<GameManager>().BlinkingScreen();
-        StartCoroutine(WaitFor2Seconds());
+        StartCoroutine(WaitToBlinking());
     }
 
-    IEnumerator WaitFor2Seconds()
+    IEnumerator WaitToBlinking()
     {
         // The 1.5 second wait lets the blinking screen cover the swap to the creator.
         yield return new WaitForSeconds(1.5f);

@@ -68,7 +68,7 @@ public class RoadPainter : MonoBehaviour
 
     }
 
-    IEnumerator WaitToComplet()
+    IEnumerator WaitToComplete()
     {
         yield return new WaitForSeconds(40f);
         FindObjectOfType<GameManager>().LevelComplete();
@@ -76,17 +76,17 @@ public class RoadPainter : MonoBehaviour
     }
 
 
-    void OnTriggerEnter(Collider othe)
+    void OnTriggerEnter(Collider other)
     {
 
-        if (othe.gameObject.name == "Road" && Preferences.Instance.Level == 9)
+        if (other.gameObject.name == "Road" && Preferences.Instance.Level == 9)
         {
             // The piece fades over 0.2 seconds and is only counted once it is destroyed, so a fast
             // pass counts it later; its collider is off so it is counted once.
-            othe.enabled = false;
-            othe.gameObject.GetComponent<MeshRenderer>().material.DOFade(0, 0.2f).OnComplete(() =>
+            other.enabled = false;
+            other.gameObject.GetComponent<MeshRenderer>().material.DOFade(0, 0.2f).OnComplete(() =>
              {
-                 Destroy(othe.gameObject);
+                 Destroy(other.gameObject);
                  ProgressBar();
              });
         }

@@ -95,14 +95,14 @@ public class TreeTransplant : MonoBehaviour
         allParticles.SetActive(true);
         cam3.SetActive(true);
         freeRegCam.SetActive(false);
-        StartCoroutine(WaitForFinalScreen3());
+        StartCoroutine(WaitForFinalScreen());
     }
 
     /// <summary>
     /// Final screen comes 70 seconds after the end animation starts, the text scrolls for 18
     /// seconds, and the second screen follows 15 seconds later.
     /// </summary>
-    IEnumerator WaitForFinalScreen3()
+    IEnumerator WaitForFinalScreen()
     {
         yield return new WaitForSeconds(70f);
         textPart.transform.DOLocalMoveY(1016f, 18);
